@@ -562,14 +562,14 @@ namespace Flickr2Frame
                     "configuration/photo_download_size").InnerText);
 
                 PublicVariables.flickrApiKey = encryption.Decrypt(xmlDocument.SelectSingleNode(
-                    "configuration/flickr_api_key").InnerText, "<config-decryption-key>");
+                    "configuration/flickr_api_key").InnerText, "F2Fr4me!");
                 PublicVariables.flickrAuthenticationToken = encryption.Decrypt(
                     xmlDocument.SelectSingleNode("configuration/flickr_authentication_token"
-                        ).InnerText, "<config-decryption-key>");
+                        ).InnerText, "F2Fr4me!");
                 PublicVariables.flickrSharedSecret = encryption.Decrypt(xmlDocument.SelectSingleNode(
-                    "configuration/flickr_shared_secret").InnerText, "<config-decryption-key>");
+                    "configuration/flickr_shared_secret").InnerText, "F2Fr4me!");
                 PublicVariables.flickrUserId = encryption.Decrypt(xmlDocument.SelectSingleNode(
-                    "configuration/flickr_user_id").InnerText, "<config-decryption-key>");
+                    "configuration/flickr_user_id").InnerText, "F2Fr4me!");
 
                 return true;
             }
@@ -1235,7 +1235,6 @@ namespace Flickr2Frame
                     }
                     catch
                     {
-                        break;
                     }
                 }
             }
@@ -1639,7 +1638,6 @@ namespace Flickr2Frame
                     }
                     catch
                     {
-                        break;
                     }
                 }
 

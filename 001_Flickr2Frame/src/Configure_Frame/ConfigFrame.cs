@@ -33,7 +33,7 @@ namespace Configure_Frame
         private const string sampleAPIKey = "SAMPLE_API_KEY";
         private const string sampleAuthenticationToken = "SAMPLE_AUTHENTICATION_TOKEN";
         private const string sampleSharedSecret = "SAMPLE_SHARED_SECRET";
-        private const string encryptionPassPhrase = "ENCRYPTION_PASSPHRASE";
+        private const string encryptionPassPhrase = "F2Fr4me!";
 
         #region Designer Code
         private System.Windows.Forms.Label label1;
