@@ -166,7 +166,7 @@ namespace Flickr2Frame
 
                         updateFrameThread.Abort();
 
-                        while (updateFrameThread.ThreadState != System.Threading.ThreadState.Stopped)
+                        while ((updateFrameThread.ThreadState & System.Threading.ThreadState.Stopped) == 0)
                         {
                             Thread.Sleep(100);
                         }
