@@ -110,7 +110,6 @@ namespace Flickr2Frame.Tests
                 Assert.Equal("bob-token", Private.Get<TextBox>(form, "authTokenTextBox").Text);
                 Assert.Equal("bob-secret", Private.Get<TextBox>(form, "sharedSecretTextBox").Text);
                 Assert.Equal(new[] { "Holiday" }, Private.Get<ComboBox>(form, "photoDirectoryComboBox").Items.Cast<string>());
-                form.Close();
             }
         }
 

@@ -96,6 +96,13 @@ namespace Flickr2Frame.Tests
             Environment.SetEnvironmentVariable("TEMP", Path.Combine(Root, "temp"));
             PublicVariables.tempDirPath = Path.Combine(Root, "temp", "Flickr2Frame");
             PublicVariables.localAppDirPath = Path.Combine(Root, "local", "Flickr2Frame");
+            PublicVariables.frameDriveLetter = PublicVariables.photoNamePrefix = null;
+            PublicVariables.photoNameSuffixDigits = PublicVariables.leaveFreeOnFrame = PublicVariables.latestPhotoCount = PublicVariables.additionalTasks = 0;
+            PublicVariables.autoNamePhotos = PublicVariables.copyAllToRoot = PublicVariables.flushCache = PublicVariables.autoStartUpdate = false;
+            PublicVariables.createStartMenuShortcut = PublicVariables.createDesktopShortcut = PublicVariables.flickrNetCacheDisabled = false;
+            PublicVariables.flickrNetCacheSizeLimit = 100 * 1024 * 1024;
+            PublicVariables.flickrNetCacheTimeoutSeconds = TimeSpan.FromDays(1);
+            PublicVariables.photoOrder = PublicVariables.PhotoOrder.Sequential;
         }
 
         /// <summary>
@@ -176,6 +183,10 @@ namespace Flickr2Frame.Tests
 
         public void Dispose()
         {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                form.Close();
+            }
             Environment.SetEnvironmentVariable("STUB_DRIVES", String.Empty);
             try { Directory.Delete(Root, true); }
             catch (IOException) { }
