@@ -107,7 +107,7 @@ namespace Flickr2Frame.Tests
                 Assert.Equal("Close", Action(form).Text);
                 Assert.Equal(new[] { "Animals/Cat.jpg", "Animals/Dog.jpg", "Buildings/Tower.jpg", "Landscapes/Hill.jpg" },
                     Files(Path.Combine(drive, "Photos")));
-                Assert.Empty(Directory.GetDirectories(Path.Combine(drive, "Photos")).Where(folder => folder.EndsWith("Old album")));
+                Assert.False(Directory.Exists(Path.Combine(drive, "Photos", "Old album")));
                 using (Image photo = Image.FromFile(Path.Combine(drive, "Photos", "Animals", "Cat.jpg")))
                 {
                     Assert.Equal(new Size(1024, 768), photo.Size);
@@ -343,7 +343,7 @@ namespace Flickr2Frame.Tests
                 {
                     Private.Call(form, "UpdateStartMenuShortcut");
                     Private.Call(form, "UpdateDesktopShortcut");
-                    Assert.False(shortcuts.Any(File.Exists));
+                    Assert.DoesNotContain(shortcuts, File.Exists);
 
                     PublicVariables.createStartMenuShortcut = PublicVariables.createDesktopShortcut = true;
                     Private.Call(form, "UpdateStartMenuShortcut");
