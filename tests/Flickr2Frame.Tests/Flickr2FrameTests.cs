@@ -318,16 +318,25 @@ namespace Flickr2Frame.Tests
             using (new Dialogs())
             {
                 string drive = Frame(machine);
-                Sets(machine);
+                machine.PhotoSet("alice", "Flickr2Frame_Rowan_Big", Enumerable.Range(1, 40).Select(number => "Photo" + number).ToArray());
                 MainForm form = Ready();
                 Action(form).PerformClick();
-                Machine.WaitFor(() => Action(form).Text == "Cancel");
-                Action(form).PerformClick();
+                Machine.WaitFor(() => Private.Get<Label>(form, "fileStatusLabel").Text.StartsWith("3 of 40"));
+
+                // A Cancel that waits for ever is woken from another thread, so that the test fails instead.
+                Thread window = Thread.CurrentThread;
+                using (new System.Threading.Timer(state => window.Interrupt(), null, 10000, Timeout.Infinite))
+                {
+                    Action(form).PerformClick();
+                }
 
                 Assert.Equal("Update cancelled.", Status(form));
                 Assert.Equal("Update Frame", Action(form).Text);
                 Assert.False(Private.Get<Thread>(form, "updateFrameThread").IsAlive);
                 Assert.Equal(new[] { "old.jpg" }, Files(Path.Combine(drive, "Photos")));
+                Update(form);
+                Assert.StartsWith("Update complete.", Status(form));
+                Assert.Equal(40, Files(Path.Combine(drive, "Photos")).Length);
             }
         }
 
