@@ -1231,6 +1231,13 @@ namespace Flickr2Frame
                             }
 
                             pageIndex++;
+
+                            // a short page is the last one: ending on an exception would keep Mono from
+                            // raising a later ThreadAbortException again, and Cancel would hang
+                            if (photos.Length < 500)
+                            {
+                                break;
+                            }
                         }
                     }
                     catch
@@ -1625,16 +1632,18 @@ namespace Flickr2Frame
                 {
                     // get photos, in page
                     int pageIndex = 1;
+                    int pageLength;
                     try
                     {
                         do
                         {
-                            availablePhotoCount += flickr.PhotosetsGetPhotos(photosetId, pageIndex, 500).PhotoCollection.Length;
+                            pageLength = flickr.PhotosetsGetPhotos(photosetId, pageIndex, 500).PhotoCollection.Length;
+                            availablePhotoCount += pageLength;
 
                             Debug.WriteLine(availablePhotoCount);
 
                             pageIndex++;
-                        } while (true);
+                        } while (pageLength == 500); // a short page is the last one, as in DownloadPhotos()
                     }
                     catch
                     {

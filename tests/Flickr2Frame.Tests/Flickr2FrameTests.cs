@@ -120,6 +120,24 @@ namespace Flickr2Frame.Tests
         }
 
         [Fact]
+        public void ASetOfMoreThanOnePageIsDownloadedWhole()
+        {
+            using (Machine machine = new Machine())
+            using (new Dialogs())
+            {
+                string drive = Frame(machine, size: "Small");
+                string set = machine.PhotoSet("alice", "Flickr2Frame_Rowan_Many");
+                byte[] photo = Machine.Jpeg(32, 32, new DateTime(2020, 1, 1));
+                for (int number = 1; number <= 501; number++)
+                {
+                    File.WriteAllBytes(Path.Combine(set, number + ".jpg"), photo);
+                }
+                Update(Ready());
+                Assert.Equal(501, Files(Path.Combine(drive, "Photos", "Many")).Length);
+            }
+        }
+
+        [Fact]
         public void PhilipsFramesGetTheirOwnFoldersAndNames()
         {
             using (Machine machine = new Machine())
