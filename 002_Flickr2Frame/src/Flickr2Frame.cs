@@ -900,6 +900,12 @@ namespace Flickr2Frame
 
                                             if (downloadedPhotos.Count > 0)
                                             {
+                                                // the frame's own folder receives the photos, so its old photos are deleted
+                                                SetFrameSpecificValues();
+
+                                                Directory.CreateDirectory(Path.Combine(
+                                                    PublicVariables.frameDriveLetter, PublicVariables.photoDirectory));
+
                                                 if (DeletePhotosOnFrame())
                                                 {
                                                     UpdateStatusLabelText("Copying new photos to frame...", false);
@@ -909,8 +915,6 @@ namespace Flickr2Frame
                                                         PictureBoxSizeMode.CenterImage, iconSize);
 
                                                     PerformProgressBarStep(ref overallProgressBar);
-
-                                                    SetFrameSpecificValues();
 
                                                     CopyPhotosToFrame(ref downloadedPhotos);
 

@@ -145,6 +145,8 @@ namespace Flickr2Frame.Tests
             {
                 string drive = Frame(machine, "Philips01", "Small");
                 Sets(machine);
+                Directory.CreateDirectory(Path.Combine(drive, "DCIM", "100FRAME"));
+                File.WriteAllText(Path.Combine(drive, "DCIM", "100FRAME", "Phi_0009.jpg"), "old");
                 Update(Ready());
                 Assert.Equal(new[] { "Phi_0001.jpg", "Phi_0002.jpg", "Phi_0003.jpg", "Phi_0004.jpg" }, Files(Path.Combine(drive, "DCIM", "100FRAME")));
                 using (Image photo = Image.FromFile(Path.Combine(drive, "DCIM", "100FRAME", "Phi_0001.jpg")))
