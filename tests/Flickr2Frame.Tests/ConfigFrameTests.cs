@@ -3,6 +3,7 @@ extern alias ConfigFrameExe;
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -13,13 +14,13 @@ namespace Flickr2Frame.Tests
     public class ConfigFrameTests
     {
         /// <summary>
-        /// A ConfigFrame form for the drive, filled in as a user would. Its Flickr values are the
-        /// user id followed by "-key", "-token" and "-secret".
+        /// A ConfigFrame form (of the given type, by default the built one) for the drive, filled in
+        /// as a user would. Its Flickr values are the user id followed by "-key", "-token" and "-secret".
         /// </summary>
-        internal static ConfigFrameForm Filled(string drive, string frameType = "GenericUSB01", string size = "Large",
-            string user = "alice", string account = "Free", string label = "Rowan", string order = "Sequential")
+        internal static Form Filled(string drive, string frameType = "GenericUSB01", string size = "Large",
+            string user = "alice", string account = "Free", string label = "Rowan", string order = "Sequential", Type type = null)
         {
-            ConfigFrameForm form = new ConfigFrameForm();
+            Form form = (Form)Activator.CreateInstance(type ?? typeof(ConfigFrameForm));
             Private.Get<Label>(form, "driveLetterLabel").Text = drive + "\\";
             Private.Get<ComboBox>(form, "frameTypeComboBox").SelectedItem = frameType;
             Private.Get<ComboBox>(form, "photoDirectoryComboBox").Text = "Photos";
@@ -46,7 +47,7 @@ namespace Flickr2Frame.Tests
                 File.WriteAllText(Path.Combine(application, "Flickr2Frame.exe.config"),
                     "<configuration><appSettings><add key=\"latestPhotoCount\" value=\"7\" /><add key=\"retired\" value=\"1\" /></appSettings></configuration>");
 
-                ConfigFrameForm form = Filled(drive, "Philips02", order: "Random");
+                Form form = Filled(drive, "Philips02", order: "Random");
                 Private.Call(form, "saveButton_Click", form, EventArgs.Empty);
 
                 Assert.Contains(dialogs.Messages, message => message.Contains("does not currently exist"));
@@ -81,6 +82,15 @@ namespace Flickr2Frame.Tests
                 Assert.Equal(new[] { "[autorun]", "open=Flickr2Frame\\Flickr2Frame.exe", "action=Update your photo frame with Flickr2Frame" },
                     File.ReadAllLines(Path.Combine(drive, "autorun.inf")));
                 Assert.True(form.IsDisposed);
+
+                // A copy installed on the PC in a folder of the application's name is not on the frame.
+                string installed = Path.Combine(machine.Root, "pc", "Flickr2Frame", "ConfigFrame.exe");
+                Directory.CreateDirectory(Path.GetDirectoryName(installed));
+                File.Copy(typeof(ConfigFrameForm).Assembly.Location, installed);
+                string other = machine.Drive("F");
+                form = Filled(other, type: Assembly.LoadFile(installed).GetType("Configure_Frame.ConfigFrame"));
+                Private.Call(form, "saveButton_Click", form, EventArgs.Empty);
+                Assert.True(File.Exists(Path.Combine(other, "Flickr2Frame", "Flickr2Frame.exe")));
             }
         }
 
@@ -154,7 +164,7 @@ namespace Flickr2Frame.Tests
             using (Dialogs dialogs = new Dialogs())
             {
                 string drive = machine.Drive("H");
-                ConfigFrameForm form = Filled(drive);
+                Form form = Filled(drive);
                 TextBox label = Private.Get<TextBox>(form, "setLabelTextBox");
                 label.Text = " ";
 

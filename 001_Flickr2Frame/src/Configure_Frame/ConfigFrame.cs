@@ -1154,7 +1154,7 @@ namespace Configure_Frame
         }
 
         /// <summary>
-        /// Test if we are running on the photo frame, i.e. from the Flickr2Frame directory.
+        /// Test if we are running on the photo frame, i.e. from the Flickr2Frame directory at the drive's root.
         /// </summary>
         private bool RunningFromFrame()
         {
@@ -1163,8 +1163,8 @@ namespace Configure_Frame
             try
             {
                 fileInfo = new FileInfo(Assembly.GetExecutingAssembly().Location);
-                // :\Flickr2Frame\ConfigFrame.exe
-                if (String.Compare(String.Format(":\\{0}\\{1}", applicationDirectory, fileInfo.Name), String.Format(":\\{0}\\{1}", fileInfo.Directory.Name, fileInfo.Name)) == 0)
+                // E:\Flickr2Frame\ConfigFrame.exe: the path after the 3-character drive root that ConfigFrame_Load takes
+                if (String.Compare(Path.Combine(applicationDirectory, fileInfo.Name), fileInfo.FullName.Substring(3)) == 0)
                 {
                     return true;
                 }
