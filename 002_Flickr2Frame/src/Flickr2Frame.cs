@@ -1372,7 +1372,10 @@ namespace Flickr2Frame
                         F2FPhoto f2fPhoto = new F2FPhoto();
                         
                         f2fPhoto.path = downloadedPhoto;
-                        f2fPhoto.dateTaken = DateTaken(Image.FromFile(downloadedPhoto));
+                        using (Image photoImage = Image.FromFile(downloadedPhoto))
+                        {
+                            f2fPhoto.dateTaken = DateTaken(photoImage);
+                        }
                         
                         f2fphotos.Add(f2fPhoto);
                     }
