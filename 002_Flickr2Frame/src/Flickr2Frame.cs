@@ -1579,6 +1579,8 @@ namespace Flickr2Frame
                     "If this problem persists, please email support@album-sync.example, " +
                     "including as many details as possible.", "DeletePhotosOnFrame()",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
+
+                return false;
             }
 
             return true;
