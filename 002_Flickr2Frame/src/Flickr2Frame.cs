@@ -1790,7 +1790,7 @@ namespace Flickr2Frame
 
                 for (int n = source.Count - 1; n > 0; --n)
                 {
-                    int k = rand.Next(n);
+                    int k = rand.Next(n + 1);
                     Object temp = source[n];
                     source[n] = source[k];
                     source[k] = temp;

@@ -205,9 +205,10 @@ namespace Flickr2Frame.Tests
                 Assert.Equal(new[] { "b", "e", "a", "c", "d" }, copy("Latest"));
                 PublicVariables.latestPhotoCount = 0;
                 PublicVariables.photoOrder = PublicVariables.PhotoOrder.Random;
-                string[] random = copy("Random");
-                Assert.Equal(new[] { "a", "b", "c", "d", "e" }, random.OrderBy(name => name));
-                Assert.NotEqual(new[] { "a", "b", "c", "d", "e" }, random);
+                // Any order may come out, the sorted one too, so one of three has to differ from it.
+                string[][] random = new[] { "Random1", "Random2", "Random3" }.Select(copy).ToArray();
+                Assert.All(random, order => Assert.Equal(new[] { "a", "b", "c", "d", "e" }, order.OrderBy(name => name)));
+                Assert.Contains(random, order => !order.SequenceEqual(new[] { "a", "b", "c", "d", "e" }));
             }
         }
 
