@@ -1229,6 +1229,8 @@ namespace Flickr2Frame
 
                                 SetPictureBoxImage(ref thumbnailPictureBox, photoImage, PictureBoxSizeMode.Zoom, photoImage.Size);
 
+                                photoImage.Dispose();
+
                                 photoCount++;
 
                                 #endregion
@@ -2075,8 +2077,15 @@ namespace Flickr2Frame
 
                 #endregion
 
+                Image previousImage = pictureBox.Image;
+
                 pictureBox.SizeMode = sizeMode;
                 pictureBox.Image = new Bitmap(image, size);
+
+                if (previousImage != null)
+                {
+                    previousImage.Dispose();
+                }
             }
             catch (System.Threading.ThreadAbortException threadAbortException)
             {
