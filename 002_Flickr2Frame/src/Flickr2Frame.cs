@@ -489,6 +489,7 @@ namespace Flickr2Frame
                 if (driveWatcher != null)
                 {
                     driveWatcher.Stop();
+                    driveWatcher.Dispose();
                 }
             }
             catch (System.Threading.ThreadAbortException threadAbortException)
@@ -522,6 +523,9 @@ namespace Flickr2Frame
                         driveLetters.Add(mo.Properties["DeviceID"].Value.ToString() + "\\");
                     }
                 }
+
+                moc.Dispose();
+                mos.Dispose();
             }
             catch (System.Threading.ThreadAbortException threadAbortException)
             {

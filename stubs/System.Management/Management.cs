@@ -35,7 +35,7 @@ namespace System.Management
         public PropertyDataCollection Properties { get; } = new PropertyDataCollection();
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> objects;
 
@@ -53,9 +53,16 @@ namespace System.Management
         {
             return objects.GetEnumerator();
         }
+
+        /// <summary>
+        /// The objects hold no WMI handles here, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : System.ComponentModel.Component
     {
         private readonly string query;
 
@@ -114,7 +121,7 @@ namespace System.Management
     /// While started, raises EventArrived on a background thread each time a listed drive
     /// folder appears or disappears.
     /// </summary>
-    public class ManagementEventWatcher
+    public class ManagementEventWatcher : System.ComponentModel.Component
     {
         private volatile Thread watcher;
 
