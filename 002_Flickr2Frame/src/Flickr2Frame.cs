@@ -135,6 +135,10 @@ namespace Flickr2Frame
                                     PictureBoxSizeMode.CenterImage, iconSize);
                             }
                         }
+                        else
+                        {
+                            StartDriveWatcher();
+                        }
 
                         break;
 
