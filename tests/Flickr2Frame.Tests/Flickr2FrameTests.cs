@@ -444,7 +444,7 @@ namespace Flickr2Frame.Tests
             string encrypted = encryption.Encrypt("alice-secret", "8charKey");
             Assert.NotEqual("alice-secret", encrypted);
             Assert.Equal("alice-secret", encryption.Decrypt(encrypted, "8charKey"));
-            Assert.NotEqual("alice-secret", encryption.Decrypt(encrypted, "otherKey"));
+            Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => encryption.Decrypt(encrypted, "otherKey"));
         }
     }
 }

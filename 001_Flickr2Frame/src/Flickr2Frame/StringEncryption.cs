@@ -87,10 +87,10 @@ namespace Flickr2Frame
 				//Return unencrypted string value
 				return Reader.ReadToEnd();
 			}
-			catch (Exception Exc)
+			catch (Exception)
 			{
-				//Return Exception
-				return Exc.Message;
+				//Pass the failure on, so that no message is taken for the value
+				throw;
 			}
 		}
 	}
