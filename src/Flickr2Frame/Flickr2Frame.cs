@@ -182,10 +182,10 @@ namespace Flickr2Frame
                         SetLabelText(ref fileStatusLabel, String.Empty);
 
                         CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                            50, RightToLeft.No);
+                            PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                         CalibrateProgressBar(ref overallProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                            50, RightToLeft.No);
+                            PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                         SetPictureBoxImage(ref thumbnailPictureBox,
                             Properties.Resources.Abort,
@@ -317,10 +317,10 @@ namespace Flickr2Frame
                 SetFormState(FormMode.Scanning);
 
                 CalibrateProgressBar(ref taskProgressBar, 1, 1, 0, 2, ProgressBarStyle.Marquee,
-                    50, RightToLeft.No);
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                 CalibrateProgressBar(ref overallProgressBar, 1, 1, 0, 2, ProgressBarStyle.Marquee,
-                    50, RightToLeft.Yes);
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.Yes);
 
                 UpdateStatusLabelText("Scanning drives for digital frames or memory cards...",
                     false);
@@ -385,10 +385,10 @@ namespace Flickr2Frame
                 }
 
                 CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                    50, RightToLeft.No);
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                 CalibrateProgressBar(ref overallProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                    50, RightToLeft.No);
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
             }
             catch (System.Threading.ThreadAbortException threadAbortException)
             {
@@ -415,7 +415,8 @@ namespace Flickr2Frame
                 //variable necessary to avoid erratic behaviour
                 PublicVariables.frameDriveLetter = null;
 
-                while (DateTime.Now.Subtract(lastDriveWatcherEventArrived).TotalMilliseconds < 10000)
+                while (DateTime.Now.Subtract(lastDriveWatcherEventArrived).TotalMilliseconds <
+                    PublicVariables.frameDetectionTimeout)
                 {
                     if (!frameDetection.CancellationPending)
                     {
@@ -805,11 +806,11 @@ namespace Flickr2Frame
                 SetFormState(FormMode.Busy);
 
                 CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, 1, ProgressBarStyle.Marquee,
-                    50, RightToLeft.No);
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                 CalibrateProgressBar(ref overallProgressBar, 1, 0,  0, 
-                    10 + PublicVariables.additionalTasks, ProgressBarStyle.Continuous,
-                    50, RightToLeft.No);
+                    PublicVariables.overallTasks + PublicVariables.additionalTasks, ProgressBarStyle.Continuous,
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                 String photoDirectoryPath = Path.Combine(PublicVariables.frameDriveLetter,
                     PublicVariables.photoDirectory);
@@ -896,7 +897,8 @@ namespace Flickr2Frame
                                             FlickrNet.Flickr.CacheTimeout = PublicVariables.flickrNetCacheTimeoutSeconds;
 
                                             CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, availablePhotoCount,
-                                                ProgressBarStyle.Continuous, 50, RightToLeft.No);
+                                                ProgressBarStyle.Continuous, PublicVariables.marqueeAnimationSpeed,
+                                                RightToLeft.No);
 
                                             int totalAvailablePhotos = availablePhotoCount;
                                             DownloadPhotos(ref flickr, ref photosetIds, totalAvailablePhotos);
@@ -1055,10 +1057,10 @@ namespace Flickr2Frame
             SetFormState(FormMode.Ready);
 
             CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                50, RightToLeft.No);
+                PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
             CalibrateProgressBar(ref overallProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                50, RightToLeft.No);
+                PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
         }
 
         private void UpdateStartMenuShortcut()
@@ -1169,7 +1171,8 @@ namespace Flickr2Frame
                         while (true)
                         {
                             // get photos, in page
-                            FlickrNet.Photo[] photos = flickr.PhotosetsGetPhotos(photosetId, pageIndex, 500).PhotoCollection;
+                            FlickrNet.Photo[] photos = flickr.PhotosetsGetPhotos(photosetId, pageIndex,
+                                PublicVariables.photosPerPage).PhotoCollection;
 
                             for (int photoIndex = 0; photoIndex < photos.Length; photoIndex++)
                             {
@@ -1248,7 +1251,7 @@ namespace Flickr2Frame
 
                             // a short page is the last one: ending on an exception would keep Mono from
                             // raising a later ThreadAbortException again, and Cancel would hang
-                            if (photos.Length < 500)
+                            if (photos.Length < PublicVariables.photosPerPage)
                             {
                                 break;
                             }
@@ -1360,7 +1363,7 @@ namespace Flickr2Frame
             try
             {
                 CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, downloadedPhotos.Count,
-                    ProgressBarStyle.Continuous, 50, RightToLeft.No);
+                    ProgressBarStyle.Continuous, PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                 int photoCount = 1;
 
@@ -1529,7 +1532,7 @@ namespace Flickr2Frame
                         PictureBoxSizeMode.CenterImage, iconSize);
 
                     CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, 1, ProgressBarStyle.Continuous,
-                        50, RightToLeft.No);
+                        PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
 
                     if (ShowConfirmDeleteDialog(PublicVariables.frameDriveLetter + 
                         PublicVariables.photoDirectory) != DialogResult.OK)
@@ -1552,7 +1555,7 @@ namespace Flickr2Frame
                 ArrayList contents = EnumerateFilesInDirectory(photoDirectoryPath);
 
                 CalibrateProgressBar(ref taskProgressBar, 1, 0, 0, contents.Count, ProgressBarStyle.Continuous,
-                    50, RightToLeft.No);
+                    PublicVariables.marqueeAnimationSpeed, RightToLeft.No);
                 
                 int photoCount = 1;
 
@@ -1656,13 +1659,14 @@ namespace Flickr2Frame
                     {
                         do
                         {
-                            pageLength = flickr.PhotosetsGetPhotos(photosetId, pageIndex, 500).PhotoCollection.Length;
+                            pageLength = flickr.PhotosetsGetPhotos(photosetId, pageIndex,
+                                PublicVariables.photosPerPage).PhotoCollection.Length;
                             availablePhotoCount += pageLength;
 
                             Debug.WriteLine(availablePhotoCount);
 
                             pageIndex++;
-                        } while (pageLength == 500); // a short page is the last one, as in DownloadPhotos()
+                        } while (pageLength == PublicVariables.photosPerPage); // a short page is the last one, as in DownloadPhotos()
                     }
                     catch
                     {
