@@ -530,7 +530,7 @@ namespace Configure_Frame
                 // The returned person is not used. The call only checks that the key, secret,
                 // token and user ID are accepted, and any exception message is shown as the
                 // result.
-                FlickrNet.Person person = flickr.PeopleGetInfo(userID);
+                flickr.PeopleGetInfo(userID);
                 MessageBox.Show("Successfully connected to Flickr using the API details provided.", "Flickr API Test", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception ex)
@@ -681,7 +681,7 @@ namespace Configure_Frame
                     this.apiKeyTextBox.Text = sampleAPIKey;
                     this.authTokenTextBox.Text = sampleAuthenticationToken;
                     this.sharedSecretTextBox.Text = sampleSharedSecret;
-                    result = MessageBox.Show("These settings will download photos for \"" + sampleSetLabel + "\" from the Flickr2Frame profile on Flickr.\r\rThe following Sets are available:\r\r\t" + String.Format("{0}{1}{2}{1}{3}", setNamePrefix, setNameDelimiter, sampleSetLabel, "Animals") + "\r\t" + String.Format("{0}{1}{2}{1}{3}", setNamePrefix, setNameDelimiter, sampleSetLabel, "Buildings") + "\r\t" + String.Format("{0}{1}{2}{1}{3}", setNamePrefix, setNameDelimiter, sampleSetLabel, "Landscapes") + "\r\rFeel free to experiment with different download sizes.", "Flickr2Frame Profile In Use", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("These settings will download photos for \"" + sampleSetLabel + "\" from the Flickr2Frame profile on Flickr.\r\rThe following Sets are available:\r\r\t" + String.Format("{0}{1}{2}{1}{3}", setNamePrefix, setNameDelimiter, sampleSetLabel, "Animals") + "\r\t" + String.Format("{0}{1}{2}{1}{3}", setNamePrefix, setNameDelimiter, sampleSetLabel, "Buildings") + "\r\t" + String.Format("{0}{1}{2}{1}{3}", setNamePrefix, setNameDelimiter, sampleSetLabel, "Landscapes") + "\r\rFeel free to experiment with different download sizes.", "Flickr2Frame Profile In Use", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
             catch (Exception ex)

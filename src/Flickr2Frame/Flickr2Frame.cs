@@ -900,8 +900,7 @@ namespace Flickr2Frame
                                                 ProgressBarStyle.Continuous, PublicVariables.marqueeAnimationSpeed,
                                                 RightToLeft.No);
 
-                                            int totalAvailablePhotos = availablePhotoCount;
-                                            DownloadPhotos(ref flickr, ref photosetIds, totalAvailablePhotos);
+                                            DownloadPhotos(ref flickr, ref photosetIds, availablePhotoCount);
 
                                             #region enumerate downloaded photos
 

@@ -67,7 +67,7 @@ namespace Flickr2Frame
 				Byte[] bytes = Convert.FromBase64String(encryptedStr);
 
 				//Read from Byte array to MemoryStream
-				MemoryStream memStream = new MemoryStream(bytes, 0, (int)bytes.Length);
+				MemoryStream memStream = new MemoryStream(bytes, 0, bytes.Length);
 	
 				//This is our decryption method
 				DESCryptoServiceProvider DES = new DESCryptoServiceProvider() ;
