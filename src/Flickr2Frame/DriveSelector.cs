@@ -134,9 +134,9 @@ namespace Flickr2Frame
         private struct Drive { public string letter; public string label; };
         private Drive[] GetDrives()
         {
-            ArrayList a = new ArrayList();
-            ManagementObjectSearcher S = new ManagementObjectSearcher("\\\\.\\root\\CIMV2", "SELECT DeviceID, VolumeName, Description FROM Win32_LogicalDisk WHERE DriveType='2' OR DriveType='3'");
-            ManagementObjectCollection col = S.Get();
+            ArrayList drives = new ArrayList();
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("\\\\.\\root\\CIMV2", "SELECT DeviceID, VolumeName, Description FROM Win32_LogicalDisk WHERE DriveType='2' OR DriveType='3'");
+            ManagementObjectCollection col = searcher.Get();
 
             if (col.Count > 0)
             {
@@ -153,11 +153,11 @@ namespace Flickr2Frame
                     {
                         d.label = mo.Properties["Description"].Value.ToString();
                     }
-                    a.Add(d);
+                    drives.Add(d);
                 }
             }
 
-            return a.ToArray(typeof(Drive))as Drive[];
+            return drives.ToArray(typeof(Drive))as Drive[];
         }
     }
 }
