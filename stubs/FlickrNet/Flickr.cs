@@ -97,7 +97,11 @@ namespace FlickrNet
             string cached = Path.Combine(CacheDirectory, Hash(url) + ".jpg");
             if (!File.Exists(cached) || DateTime.Now - File.GetLastWriteTime(cached) >= CacheTimeout)
             {
-                File.WriteAllBytes(cached, Render(url));
+                // A fresh name each time, moved into place once whole, so that an abort leaves no part-written entry.
+                string fresh = Path.Combine(CacheDirectory, Path.GetRandomFileName());
+                File.WriteAllBytes(fresh, Render(url));
+                File.Delete(cached);
+                File.Move(fresh, cached);
                 TrimCache(cached);
             }
             return new MemoryStream(File.ReadAllBytes(cached));
